@@ -1,0 +1,54 @@
+using System;
+using System.Diagnostics;
+using Xunit;
+
+// Each test runs the built start as its own process, with typed lines and Steam's variables, and reads its lines.
+public class JobTests
+{
+    static string Run(string input, string steamName = null)
+    {
+        var start = new ProcessStartInfo("dotnet", "Example.dll")
+        {
+            WorkingDirectory = AppContext.BaseDirectory,
+            RedirectStandardInput = true,
+            RedirectStandardOutput = true,
+        };
+        start.Environment["STEAM_ID"] = steamName == null ? null : "76561198000000001";
+        start.Environment["STEAM_NAME"] = steamName;
+        using var process = Process.Start(start);
+        process.StandardInput.Write(input);
+        process.StandardInput.Close();
+        string output = process.StandardOutput.ReadToEnd();
+        process.WaitForExit();
+        Assert.Equal(0, process.ExitCode);
+        return output;
+    }
+
+    static void InOrder(string output, params string[] lines)
+    {
+        int at = 0;
+        foreach (string line in lines)
+        {
+            at = output.IndexOf(line + "\n", at, StringComparison.Ordinal);
+            Assert.True(at >= 0, "not in order: " + line + "\n" + output);
+        }
+    }
+
+    [Fact]
+    public void WithoutSteamBootGreetsPlayerAndSteamButtonsIgnorePresses()
+    {
+        string output = Run("HostSteam\nJoinSteam\n");
+        InOrder(output, "Scene: Boot", "Error: Steamworks.NET initialization failed!", "Scene: Main_Menu",
+            "Welcome: Welcome Player", "Connection: Steam <color=#e67864>NOT</color> Connected");
+        Assert.DoesNotContain("Steam host", output);
+        Assert.DoesNotContain("Steam overlay", output);
+    }
+
+    [Fact]
+    public void WithSteamBootGreetsPersona()
+    {
+        string output = Run("", "Alice");
+        InOrder(output, "Scene: Boot", "Scene: Main_Menu", "Welcome: Welcome Alice", "Connection: Steam Connected");
+        Assert.DoesNotContain("Error", output);
+    }
+}
