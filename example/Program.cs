@@ -46,6 +46,8 @@ while ((line = Console.ReadLine()) != null)
     if (word == "JoinLAN" && GameObject.Find("LAN Address") is GameObject field)
         field.GetComponent<InputField>().text = words.Length > 1 ? words[1] : "";
     GameObject.Find(word)?.GetComponent<Button>()?.Press();
+    if (word == "connect") NetworkManager.Singleton.ReportConnected(ulong.Parse(words[1]));
+    if (word == "disconnect") NetworkManager.Singleton.ReportDisconnected(ulong.Parse(words[1]));
     Engine.Run(1);
 }
 Application.Quit();

@@ -51,4 +51,29 @@ public class JobTests
         InOrder(output, "Scene: Boot", "Scene: Main_Menu", "Welcome: Welcome Alice", "Connection: Steam Connected");
         Assert.DoesNotContain("Error", output);
     }
+
+    [Fact]
+    public void HostLANTitlesLobbyWithAddressThenGameAndLogsClients()
+    {
+        string output = Run("HostLAN\nconnect 1\ndisconnect 1\n");
+        InOrder(output, "Client connected with Id: 0", "Starting LAN host! Success: True", "Scene: Lobby",
+            "Lobby Title: " + IPAddressUtility.GetLocalIPAddress(), "Network spawn!", "Lobby Title: Player 0's Game",
+            "Client connected with Id: 1", "Client disconnected with Id: 1");
+        Assert.DoesNotContain("Scene: Main_Menu", output.Substring(output.IndexOf("Scene: Lobby")));
+    }
+
+    [Fact]
+    public void JoinLANEntersLobbyAndReturnsToMenuWhenHostLeaves()
+    {
+        string output = Run("JoinLAN 127.0.0.1\nconnect 1\ndisconnect 0\n");
+        InOrder(output, "Starting LAN client! Success: True", "Scene: Lobby", "Lobby Title: 127.0.0.1",
+            "Client connected with Id: 1", "Client disconnected with Id: 0", "Host abandoned session!",
+            "Scene: Main_Menu", "Welcome: Welcome Player");
+    }
+
+    [Fact]
+    public void JoinLANWithoutAddressFailsToStart()
+    {
+        Assert.Contains("Starting LAN client! Success: False\n", Run("JoinLAN\n"));
+    }
 }
