@@ -48,6 +48,7 @@ while ((line = Console.ReadLine()) != null)
     GameObject.Find(word)?.GetComponent<Button>()?.Press();
     if (word == "connect") NetworkManager.Singleton.ReportConnected(ulong.Parse(words[1]));
     if (word == "disconnect") NetworkManager.Singleton.ReportDisconnected(ulong.Parse(words[1]));
+    if (word == "join") SteamFriends.JoinFriendGame(words[1], words.Length > 2 ? words[2] : null);
     Engine.Run(1);
 }
 Application.Quit();

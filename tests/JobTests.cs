@@ -76,4 +76,22 @@ public class JobTests
     {
         Assert.Contains("Starting LAN client! Success: False\n", Run("JoinLAN\n"));
     }
+
+    [Fact]
+    public void HostSteamSetsRichPresenceAndTitlesLobbyWithPersona()
+    {
+        string output = Run("HostSteam\n", "Alice");
+        InOrder(output, "Rich presence: connect = 76561198000000001", "Starting Steam host! Success: True", "Scene: Lobby",
+            "Network spawn!", "Data was sent by client 0 with nickname Alice", "Lobby Title: Alice's Game");
+        Assert.Equal(2, output.Split("Lobby Title:").Length);
+    }
+
+    [Fact]
+    public void JoinSteamStartsClientOnlyForSteamIdConnectString()
+    {
+        string output = Run("JoinSteam\njoin 76561198000000002 Bob\njoin xyz\n", "Alice");
+        InOrder(output, "Steam overlay: Friends", "Attempting to join game!", "Joining Steam user: Bob",
+            "Starting Steam client! Success: True", "Attempting to join game!");
+        Assert.EndsWith("Success: True\nAttempting to join game!\n", output);
+    }
 }
