@@ -102,7 +102,9 @@ public class MainMenuConnectionController : MonoBehaviour
         // Join LAN game, and handle potential failure
         bool started = NetworkManager.Singleton.StartClient();
         Debug.Log("Starting LAN client! Success: " + started.ToString());
-
-        SceneManager.LoadScene("Lobby");
+        if (started)
+        {
+            SceneManager.LoadScene("Lobby");
+        }
     }
 }

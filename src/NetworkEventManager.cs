@@ -44,6 +44,10 @@ public class NetworkEventManager : MonoBehaviour
             Debug.Log("Host abandoned session!");
 
             NetworkManager.Singleton.Shutdown();
+            if (NetworkGameManager.Singleton != null)
+            {
+                Destroy(NetworkGameManager.Singleton.gameObject);
+            }
             SceneController.Singleton.LoadScene("Main_Menu");
         }
     }

@@ -27,7 +27,7 @@ public class SceneController : MonoBehaviour
 
     public void NextScene()
     {
-        if (SceneManager.GetActiveScene().buildIndex + 1 <= SceneManager.sceneCount)
+        if (SceneManager.GetActiveScene().buildIndex + 1 < SceneManager.sceneCountInBuildSettings)
         {
             SceneManager.LoadScene(SceneManager.GetActiveScene().buildIndex + 1);
         }
@@ -35,7 +35,7 @@ public class SceneController : MonoBehaviour
 
     public void LoadScene(int index)
     {
-        if (index < SceneManager.sceneCount)
+        if (index < SceneManager.sceneCountInBuildSettings)
         {
           SceneManager.LoadScene(index);  
         }

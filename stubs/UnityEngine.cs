@@ -20,6 +20,13 @@ namespace UnityEngine
         }
 
         public static void DontDestroyOnLoad(GameObject target) => target.kept = true;
+
+        // As in Unity, a destroyed object equals null.
+        public static bool operator ==(Object x, Object y) => ReferenceEquals(Alive(x) ? x : null, Alive(y) ? y : null);
+
+        public static bool operator !=(Object x, Object y) => !(x == y);
+
+        static bool Alive(Object o) => o is GameObject g ? GameObject.all.Contains(g) : o is Component c ? Alive(c.gameObject) : o is not null;
     }
 
     public class GameObject : Object
@@ -133,7 +140,7 @@ namespace UnityEngine.SceneManagement
     {
         static Scene active;
 
-        public static int sceneCount => 1;
+        public static int sceneCountInBuildSettings => Engine.Scenes.Count;
 
         public static Scene GetActiveScene() => active;
 

@@ -65,16 +65,18 @@ public class JobTests
     [Fact]
     public void JoinLANEntersLobbyAndReturnsToMenuWhenHostLeaves()
     {
-        string output = Run("JoinLAN 127.0.0.1\nconnect 1\ndisconnect 0\n");
+        string output = Run("JoinLAN 127.0.0.1\nconnect 1\ndisconnect 0\nHostLAN\n");
         InOrder(output, "Starting LAN client! Success: True", "Scene: Lobby", "Lobby Title: 127.0.0.1",
             "Client connected with Id: 1", "Client disconnected with Id: 0", "Host abandoned session!",
-            "Scene: Main_Menu", "Welcome: Welcome Player");
+            "Scene: Main_Menu", "Welcome: Welcome Player", "Starting LAN host! Success: True", "Lobby Title: Player 0's Game");
     }
 
     [Fact]
     public void JoinLANWithoutAddressFailsToStart()
     {
-        Assert.Contains("Starting LAN client! Success: False\n", Run("JoinLAN\n"));
+        string output = Run("JoinLAN\n");
+        Assert.Contains("Starting LAN client! Success: False\n", output);
+        Assert.DoesNotContain("Scene: Lobby", output);
     }
 
     [Fact]
