@@ -26,7 +26,7 @@ namespace UnityEngine
 
         public static bool operator !=(Object x, Object y) => !(x == y);
 
-        static bool Alive(Object o) => o is GameObject g ? GameObject.all.Contains(g) : o is Component c ? Alive(c.gameObject) : o is not null;
+        internal static bool Alive(Object o) => o is GameObject g ? GameObject.all.Contains(g) : o is Component c ? Alive(c.gameObject) : o is not null;
     }
 
     public class GameObject : Object
@@ -123,7 +123,7 @@ namespace UnityEngine
             routine.Current is WaitForSeconds wait && frame < wait.frame || routine.MoveNext();
 
         static IEnumerable<Component> Live() =>
-            GameObject.all.SelectMany(o => o.components).ToList().Where(c => GameObject.all.Contains(c.gameObject));
+            GameObject.all.SelectMany(o => o.components).ToList().Where(Object.Alive);
     }
 }
 
