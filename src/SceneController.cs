@@ -22,7 +22,7 @@ public class SceneController : MonoBehaviour
 
     void Start()
     {
-        StartCoroutine(WaitTwoSeconds());
+        StartCoroutine(WaitOneSecond());
     }
 
     public void NextScene()
@@ -51,7 +51,7 @@ public class SceneController : MonoBehaviour
         NetworkManager.Singleton.SceneManager.LoadScene(name, LoadSceneMode.Single);
     }
 
-    private IEnumerator WaitTwoSeconds()
+    private IEnumerator WaitOneSecond()
     {
         yield return new WaitForSeconds(1);
         NextScene();
