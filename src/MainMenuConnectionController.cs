@@ -53,7 +53,6 @@ public class MainMenuConnectionController : MonoBehaviour
         }
 
         SteamFriends.ActivateGameOverlay("Friends");
-        return;
     }
 
     private void OnRichPresenceJoinRequested(GameRichPresenceJoinRequested_t callback)
